@@ -13,7 +13,6 @@ using Xamarin.Forms.Xaml;
 
 namespace AlsaTor
 {
-    [XamlFilePath("App.xaml")]
     public partial class App : Application
     {
         static SettingsDatabaseControler settingsDatabase;

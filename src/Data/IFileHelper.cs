@@ -1,0 +1,7 @@
+namespace AlsaTor.Data
+{
+    public interface IFileHelper
+    {
+        string GetLocalFilePath(string filename);
+    }
+}

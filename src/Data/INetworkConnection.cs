@@ -1,0 +1,8 @@
+namespace itMobileApp.Data
+{
+    public interface INetworkConnection
+    {
+        bool IsConnected { get; }
+        void CheckNetworkConnexction();
+    }
+}
