@@ -58,7 +58,7 @@ namespace AlsaTor
             InitializeComponent();
 
             var currentVersion = AppInfo.Version.ToString();
-            if (Settings != null && Settings.ShouldUpdate && string.Compare(Settings.DestinationVersion, currentVersion) >= 0)
+            if (Settings != null && Settings.ShouldUpdate && string.Compare(Settings.DestinationVersion, currentVersion) > 0)
             {
                 MainPage = new UpdatePage();
             }
@@ -92,7 +92,7 @@ namespace AlsaTor
                     propValue = getFormatedValue(propValue);
                     if (p.Data.TryGetValue(propName, out object value) && !string.IsNullOrEmpty(Convert.ToString(value)))
                     {
-                        prop.SetValue(Settings, value);
+                        prop.SetValue(Settings, prop.Converter.ConvertFromInvariantString(Convert.ToString(value)));
                         hasChanged = true;
                     }
                 }
