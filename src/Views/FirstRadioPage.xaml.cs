@@ -235,7 +235,7 @@ namespace AlsaTor.Views
 
     				dynamic sources = JsonConvert.DeserializeObject<dynamic>(result).icestats.source;
     				// With several mounts, pick the first whose listenurl contains RadioId. For
-    				// example, ".../galdetra1" matches RadioId "galdetra1".
+    				// example, ".../galdetra1" matches RadioId "galdetra1". With no match, source is null.
     				if (sources is JArray && sources.Count > 0)
     				{
     					var indexCurentSource = -1;
@@ -247,7 +247,7 @@ namespace AlsaTor.Views
     							break;
     						}
     					}
-    					source = JsonConvert.DeserializeObject<dynamic>(result).icestats.source[indexCurentSource];
+    					source = indexCurentSource < 0 ? null : JsonConvert.DeserializeObject<dynamic>(result).icestats.source[indexCurentSource];
     				}
 
     				// The timer callback runs off the UI thread, so label and notification updates
@@ -277,7 +277,7 @@ namespace AlsaTor.Views
     							// The stream title is read as "Author - Title". For example,
     							// "Ahmed - Lesson 3" splits into ["Ahmed ", " Lesson 3"], giving
     							// title "Lesson 3" and author "Ahmed". With no '-', the whole text
-    							// becomes the title and the author label keeps its previous value.
+    							// becomes the title and the author is emptied.
     							string[] titleLabel = source.title.ToString().Split('-');
                                 
     							if (titleLabel.Count() > 0)
@@ -291,10 +291,7 @@ namespace AlsaTor.Views
     								lbl_NbrListeners.Text = "";
 
     							}
-    							if (titleLabel.Count() > 1)
-    							{
-    								lbl_SoundAuthor.Text = titleLabel[0].Trim();
-    							}
+    							lbl_SoundAuthor.Text = titleLabel.Count() > 1 ? titleLabel[0].Trim() : "";
                                 
     						}
 

@@ -40,7 +40,7 @@ namespace AlsaTor.Tests
             return result;
         }
 
-        public void Dispose()
+        public virtual void Dispose()
         {
             Program.App?.MainPage.SendDisappearing();
         }
