@@ -100,6 +100,7 @@ namespace AlsaTor.Views
         protected override void OnAppearing()
         {
             base.OnAppearing();
+            App.StatrtCheckIfInternet(Lbl_NoInternet, this);
             StatrtCheckRadioInfos(UrlRadioInfos, lbl_SoundTitle, lbl_SoundAuthor, lbl_NbrListeners);
 
             PlayTitle();
