@@ -57,7 +57,7 @@ namespace AlsaTor.Phone
         {
             var words = command.Split(' ', StringSplitOptions.RemoveEmptyEntries);
             if (words.FirstOrDefault() == "wait")
-                Thread.Sleep(TimeSpan.FromSeconds(double.Parse(words[1])));
+                Thread.Sleep(TimeSpan.FromSeconds(double.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture)));
             else if (words.Length > 0)
                 lock (Platform.MainThread)
                     Run(words);

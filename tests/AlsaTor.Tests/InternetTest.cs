@@ -1,5 +1,6 @@
 using System.Text.RegularExpressions;
 using System.Threading;
+using System.Threading.Tasks;
 using AlsaTor.Phone;
 using AlsaTor.Services;
 using itMobileApp.Data;
@@ -30,7 +31,7 @@ namespace AlsaTor.Tests
         {
             TestConnection.Up = false;
             Program.Start();
-            var label = ((TabbedPage)Program.App.MainPage).CurrentPage.FindByName<Label>("Lbl_NoInternet");
+            var label = OnScreen<Label>("Lbl_NoInternet");
 
             Assert.Contains(Alert, Eventually(() => Output, output => output.Contains(Alert)));
             Assert.True(label.IsVisible);
@@ -43,17 +44,17 @@ namespace AlsaTor.Tests
         }
 
         [Fact]
-        public void ChecksAnswerTheConnectionsStateAndAlertWhenOffline()
+        public async Task ChecksAnswerTheConnectionsStateAndAlertWhenOffline()
         {
             TestConnection.Up = true;
             Program.Start();
             Assert.True(App.ChekIfInternet());
-            Assert.True(App.CheckIfInternetAlertAsync().Result);
+            Assert.True(await App.CheckIfInternetAlertAsync());
             Assert.DoesNotContain("alert:", Output);
 
             TestConnection.Up = false;
             Assert.False(App.ChekIfInternet());
-            Assert.False(App.CheckIfInternetAlertAsync().Result);
+            Assert.False(await App.CheckIfInternetAlertAsync());
             Assert.Contains(Alert, Output);
         }
 

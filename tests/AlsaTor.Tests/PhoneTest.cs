@@ -3,6 +3,7 @@ using System.IO;
 using System.Reflection;
 using System.Threading;
 using AlsaTor.Phone;
+using Xamarin.Forms;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -26,6 +27,9 @@ namespace AlsaTor.Tests
         }
 
         protected string Output => output.ToString();
+
+        protected static T OnScreen<T>(string name) where T : Element =>
+            ((TabbedPage)Program.App.MainPage).CurrentPage.FindByName<T>(name);
 
         protected string DatabasePath => Path.Combine(DataFolder, Constants.LOCAL_DB_NAME);
 

@@ -41,13 +41,11 @@ namespace AlsaTor.Tests
         static string Mount(string name, string title, int listeners) =>
             $"{{\"listenurl\":\"http://stream.example:8000/{name}\",\"title\":\"{title}\",\"listeners\":{listeners}}}";
 
-        static string Text(string name) =>
-            ((TabbedPage)Program.App.MainPage).CurrentPage.FindByName<Label>(name).Text;
+        static string Text(string name) => OnScreen<Label>(name).Text;
 
         static string Labels() => $"{Text("lbl_SoundAuthor")}|{Text("lbl_SoundTitle")}|{Text("lbl_NbrListeners")}";
 
-        static string Source(string name) =>
-            ((FileImageSource)((TabbedPage)Program.App.MainPage).CurrentPage.FindByName<Image>(name).Source).File;
+        static string Source(string name) => ((FileImageSource)OnScreen<Image>(name).Source).File;
 
         [Fact]
         public void PlayPausePlaysEachRadiosStream()
