@@ -38,6 +38,8 @@ namespace AlsaTor.Tests
             App.Settings.RtvInfosPeriodeTime = 100;
         }
 
+        static string Status(string source) => $"{{\"icestats\":{{\"source\":{source}}}}}";
+
         static string Mount(string name, string title, int listeners) =>
             $"{{\"listenurl\":\"http://stream.example:8000/{name}\",\"title\":\"{title}\",\"listeners\":{listeners}}}";
 
@@ -68,29 +70,29 @@ namespace AlsaTor.Tests
         [Fact]
         public void NowPlayingShowsThisRadiosMountOnly()
         {
-            json = $"{{\"icestats\":{{\"source\":[{Mount("galdetra2", "Other - Talk", 3)},{Mount("galdetra1", "Ahmed - Lesson 3", 12)}]}}}}";
+            json = Status($"[{Mount("galdetra2", "Other - Talk", 3)},{Mount("galdetra1", "Ahmed - Lesson 3", 12)}]");
             Program.Start();
             Assert.Equal("Ahmed|Lesson 3|12", Eventually(Labels, labels => labels == "Ahmed|Lesson 3|12"));
 
-            json = $"{{\"icestats\":{{\"source\":{Mount("galdetra1", "Ahmed - Lesson 4", 7)}}}}}";
+            json = Status(Mount("galdetra1", "Ahmed - Lesson 4", 7));
             Assert.Equal("Ahmed|Lesson 4|7", Eventually(Labels, labels => labels == "Ahmed|Lesson 4|7"));
 
-            json = $"{{\"icestats\":{{\"source\":[{Mount("galdetra2", "Other - Talk", 3)}]}}}}";
+            json = Status($"[{Mount("galdetra2", "Other - Talk", 3)}]");
             Assert.Equal("||", Eventually(Labels, labels => labels == "||"));
         }
 
         [Fact]
         public void NewTitleWhilePlayingUpdatesTheNotification()
         {
-            json = $"{{\"icestats\":{{\"source\":{Mount("galdetra1", "Ahmed - Lesson 3", 12)}}}}}";
+            json = Status(Mount("galdetra1", "Ahmed - Lesson 3", 12));
             Program.Start();
             Eventually(Labels, labels => labels == "Ahmed|Lesson 3|12");
             Program.Run("tap ImageBtn");
 
-            json = $"{{\"icestats\":{{\"source\":{Mount("galdetra1", "Ahmed - Lesson 4", 12)}}}}}";
+            json = Status(Mount("galdetra1", "Ahmed - Lesson 4", 12));
             Assert.Contains("notification: Ahmed - Lesson 4", Eventually(() => Output, output => output.Contains("Lesson 4")));
 
-            json = $"{{\"icestats\":{{\"source\":{Mount("galdetra1", "News", 12)}}}}}";
+            json = Status(Mount("galdetra1", "News", 12));
             Assert.Equal("|News|12", Eventually(Labels, labels => labels == "|News|12"));
             Program.Run("tap ImageBtn");
         }
