@@ -57,8 +57,8 @@ namespace AlsaTor
         {
             InitializeComponent();
 
-            var currentVersion = AppInfo.Version.ToString();
-            if (Settings != null && Settings.ShouldUpdate && string.Compare(Settings.DestinationVersion, currentVersion) > 0)
+            var currentVersion = AppInfo.Version;
+            if (Settings != null && Settings.ShouldUpdate && Version.TryParse(Settings.DestinationVersion, out Version destinationVersion) && destinationVersion > currentVersion)
             {
                 MainPage = new UpdatePage();
             }
@@ -74,10 +74,10 @@ namespace AlsaTor
             CrossFirebasePushNotification.Current.OnNotificationReceived += (s, p) =>
             {
                 bool hasChanged = false;
-                var currentVersion = AppInfo.Version.ToString();
+                var currentVersion = AppInfo.Version;
                 if (p.Data.TryGetValue("CriticalVersion", out object CriticalVersion) && !string.IsNullOrEmpty(Convert.ToString(CriticalVersion)))
                 {
-                    if (string.Compare(Convert.ToString(CriticalVersion), currentVersion) > 0)
+                    if (Version.TryParse(Convert.ToString(CriticalVersion), out Version criticalVersion) && criticalVersion > currentVersion)
                     {
                         Settings.ShouldUpdate = true;
                         Settings.DestinationVersion = Convert.ToString(CriticalVersion);

@@ -36,11 +36,18 @@ namespace AlsaTor.Tests
         {
             Program.Start();
             Program.Run("push CriticalVersion=0.1");
+            // Lower than the test host's version 15.0.0.0, though higher as text.
+            Program.Run("push CriticalVersion=9.0");
             Assert.False(App.Settings.ShouldUpdate);
             Assert.Null(App.Settings.DestinationVersion);
 
             Program.Run($"push DestinationVersion={AppInfo.Version} ShouldUpdate=True");
             Saved(row => row.ShouldUpdate);
+            Restart();
+            Assert.EndsWith("page: Menu / FirstRadioPage\n", Output);
+
+            Program.Run("push DestinationVersion=9.0");
+            Saved(row => row.DestinationVersion == "9.0");
             Restart();
             Assert.EndsWith("page: Menu / FirstRadioPage\n", Output);
         }
