@@ -44,7 +44,8 @@ namespace AlsaTor.Views
             Logo = Img_RadioLogo;
             RadioTitleRow =Row_bandeTitle;
             // The shared player may already be playing when this page is built, so the initial
-            // button reflects its real status.
+            // button reflects its real status, and the playing flag is set when it plays this radio.
+            playing = CrossMediaManager.Current.AudioPlayer.Status == MediaPlayerStatus.Playing && CrossMediaManager.Current.MediaQueue.Current?.Url == UrlRadio;
             ImageBtn.Source = CrossMediaManager.Current.AudioPlayer.Status == MediaPlayerStatus.Playing ? "pic_pause.png" : "pic_playd.png";
             Init();
         }

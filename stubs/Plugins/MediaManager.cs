@@ -19,10 +19,12 @@ namespace Plugin.MediaManager
     {
         public AudioPlayer AudioPlayer { get; } = new AudioPlayer();
         public MediaNotificationManager MediaNotificationManager { get; } = new MediaNotificationManager();
+        public MediaQueue MediaQueue { get; } = new MediaQueue();
 
         public Task Play(MediaFile file)
         {
             Console.WriteLine("play " + file.Url);
+            MediaQueue.Current = file;
             AudioPlayer.SetStatus(MediaPlayerStatus.Loading);
             AudioPlayer.SetStatus(MediaPlayerStatus.Playing);
             return Task.CompletedTask;
@@ -49,6 +51,11 @@ namespace Plugin.MediaManager.Abstractions
             Status = status;
             StatusChanged?.Invoke(this, new StatusChangedEventArgs { Status = status });
         }
+    }
+
+    public class MediaQueue
+    {
+        public MediaFile Current { get; internal set; }
     }
 
     public class MediaNotificationManager

@@ -61,6 +61,14 @@ namespace AlsaTor.Tests
             Assert.EndsWith("stop\n", Output);
             Assert.Equal("pic_playd.png", Source("ImageBtn"));
 
+            // The pages are built again while the shared player plays: a tap stops it.
+            Program.Run("tap ImageBtn");
+            Program.App.MainPage.SendDisappearing();
+            Program.Start();
+            Assert.Equal("pic_pause.png", Source("ImageBtn"));
+            Program.Run("tap ImageBtn");
+            Assert.EndsWith("stop\n", Output);
+
             Program.Run("tab 2");
             Program.Run("tap ImageBtn");
             Assert.Contains("play http://stream.example:8010/channel2", Output);
