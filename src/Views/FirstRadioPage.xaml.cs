@@ -181,6 +181,8 @@ namespace AlsaTor.Views
             }
             catch
             {
+                Img_Waiting.IsVisible = false;
+                ImageBtn.Source = playing ? "pic_pause.png" : "pic_playd.png";
                 if (timerRadioInfo != null){
                     StopInfosThread();
                 }
@@ -278,9 +280,9 @@ namespace AlsaTor.Views
     						{
     							// The stream title is read as "Author - Title". For example,
     							// "Ahmed - Lesson 3" splits into ["Ahmed ", " Lesson 3"], giving
-    							// title "Lesson 3" and author "Ahmed". With no '-', the whole text
-    							// becomes the title and the author is emptied.
-    							string[] titleLabel = source.title.ToString().Split('-');
+    							// title "Lesson 3" and author "Ahmed". Later '-' stay in the title. With
+    							// no '-', the whole text becomes the title and the author is emptied.
+    							string[] titleLabel = source.title.ToString().Split(new[] { '-' }, 2);
                                 
     							if (titleLabel.Count() > 0)
     							{
