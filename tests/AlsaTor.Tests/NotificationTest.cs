@@ -35,7 +35,6 @@ namespace AlsaTor.Tests
         public void VersionNotNewerThanTheRunningOneIsNoUpdate()
         {
             Program.Start();
-            Program.Run("push CriticalVersion=0.1");
             // Lower than the test host's version 15.0.0.0, though higher as text.
             Program.Run("push CriticalVersion=9.0");
             Assert.False(App.Settings.ShouldUpdate);
