@@ -155,8 +155,6 @@ namespace AlsaTor.Views
 
             try
             {
-                CachedImage btn_play = (CachedImage)sender;
-
                 if (playing)
                 {
                     await CrossMediaManager.Current.Stop();
