@@ -202,14 +202,14 @@ namespace AlsaTor.Views
 		/// <summary>
 		/// Starts an other thread Asynchronously to get info of current sound.
 		/// </summary>
-		private void StatrtCheckRadioInfos(string urlRadio1Infos, Label lbl_SoundTitle, Label lbl_SoundAuthor, Label lbl_NbrListeners)
+		private void StatrtCheckRadioInfos(string urlRadioInfos, Label lbl_SoundTitle, Label lbl_SoundAuthor, Label lbl_NbrListeners)
         {
             // The timer is static and is created only when none exists. Returning to the page
             // therefore does not start a second poller. The first poll waits RtvInfosDueTime, then
             // repeats every RtvInfosPeriodeTime.
             if(timerRadioInfo == null){
                 timerRadioInfo = new Timer(async (e) => {
-    				await GetRadioInfos(urlRadio1Infos, lbl_SoundTitle, lbl_SoundAuthor, lbl_NbrListeners);
+    				await GetRadioInfos(urlRadioInfos, lbl_SoundTitle, lbl_SoundAuthor, lbl_NbrListeners);
                 }, null, App.Settings.RtvInfosDueTime, App.Settings.RtvInfosPeriodeTime);
             }
          
@@ -219,13 +219,13 @@ namespace AlsaTor.Views
         /// <summary>
         /// Gets current sound info.
         /// </summary>
-        private async Task GetRadioInfos(string urlRadio1Infos, Label lbl_SoundTitle, Label lbl_SoundAuthor, Label lbl_NbrListeners)
+        private async Task GetRadioInfos(string urlRadioInfos, Label lbl_SoundTitle, Label lbl_SoundAuthor, Label lbl_NbrListeners)
         {
             string result = "";
             try
             {
                 using (WebClient wc = new WebClient()){
-                    result = await wc.DownloadStringTaskAsync(urlRadio1Infos);
+                    result = await wc.DownloadStringTaskAsync(urlRadioInfos);
                 }
 
     			if (result != "")
