@@ -77,7 +77,7 @@ namespace AlsaTor
                 var currentVersion = AppInfo.Version;
                 if (p.Data.TryGetValue("CriticalVersion", out object CriticalVersion) && !string.IsNullOrEmpty(Convert.ToString(CriticalVersion)))
                 {
-                    if (Version.TryParse(Convert.ToString(CriticalVersion), out Version criticalVersion) && criticalVersion > currentVersion)
+                    if (Version.TryParse(Convert.ToString(CriticalVersion), out Version pushedVersion) && pushedVersion > currentVersion)
                     {
                         Settings.ShouldUpdate = true;
                         Settings.DestinationVersion = Convert.ToString(CriticalVersion);
